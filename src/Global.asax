@@ -1,0 +1,1 @@
+<%@ Application Inherits="Howdy.MvcApplication" Language="C#" %>
