@@ -24,7 +24,7 @@ http {
   }
 }
 CONF
-trap 'kill 0' EXIT
+trap 'kill $(jobs -p)' EXIT
 fastcgi-mono-server4 /applications=/:. /socket=tcp:127.0.0.1:$((PORT + 1)) &
 nginx -c "$run/nginx.conf" &
 wait
