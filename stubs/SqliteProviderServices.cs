@@ -67,7 +67,7 @@ namespace Howdy.Stubs
             if (insert != null)
             {
                 var sets = insert.SetClauses.Cast<DbSetClause>().ToList();
-                string sql = "INSERT INTO " + table + " (" + string.Join(", ", sets.Select(s => "[" + ((DbPropertyExpression)s.Property).Property.Name + "]"))
+                string sql = "INSERT INTO " + table + " (" + string.Join(", ", sets.Select(Column))
                     + ") VALUES (" + string.Join(", ", sets.Select(s => Scalar(command, s.Value))) + ")";
                 return insert.Returning == null ? sql
                     : sql + "; " + Select(command, insert.Returning, target + " WHERE [" + modification.Target.VariableName + "].rowid = last_insert_rowid()", true);
@@ -76,9 +76,14 @@ namespace Howdy.Stubs
             if (update != null)
             {
                 return "UPDATE " + target + " SET " + string.Join(", ", update.SetClauses.Cast<DbSetClause>().Select(s =>
-                    "[" + ((DbPropertyExpression)s.Property).Property.Name + "] = " + Scalar(command, s.Value))) + " WHERE " + Scalar(command, update.Predicate);
+                    Column(s) + " = " + Scalar(command, s.Value))) + " WHERE " + Scalar(command, update.Predicate);
             }
             return "DELETE FROM " + target + " WHERE " + Scalar(command, ((DbDeleteCommandTree)tree).Predicate);
+        }
+
+        static string Column(DbSetClause clause)
+        {
+            return "[" + ((DbPropertyExpression)clause.Property).Property.Name + "]";
         }
 
         // A SELECT for a relational expression; the outermost one names each column's type for the reader.
