@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Howdy.Tests
 {
-    // Starts the site with start.sh, as its users do, on port 8090, and stops it after the tests.
+    // Starts the site with start.sh, as its users do, on port 8090, signs in as the admin, and stops the site after the tests.
     public class Site : IDisposable
     {
         public readonly HttpClient Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri("http://127.0.0.1:8090/") };
@@ -31,12 +31,21 @@ namespace Howdy.Tests
             {
                 try
                 {
-                    if (Client.GetAsync("api/Serving").Result.IsSuccessStatusCode) return;
+                    if (Client.GetAsync("api/Serving").Result.IsSuccessStatusCode)
+                    {
+                        SignIn();
+                        return;
+                    }
                 }
                 catch (AggregateException) { }
                 Thread.Sleep(1000);
             }
             throw new TimeoutException("The site did not start.");
+        }
+
+        public void SignIn()
+        {
+            Client.PostAsync("Home/ApproveLogin", new StringContent("user=admin&pass=Admin", Encoding.ASCII, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
         }
 
         public void Dispose()
@@ -50,9 +59,11 @@ namespace Howdy.Tests
     {
         static int next = (int)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond % 10000000) * 10;
         readonly HttpClient client;
+        readonly Site site;
 
         public JobsTest(Site site)
         {
+            this.site = site;
             client = site.Client;
         }
 
@@ -80,7 +91,7 @@ namespace Howdy.Tests
         {
             int code = Interlocked.Increment(ref next);
             Assert.Equal(HttpStatusCode.OK, Post("Home/add_cat", "cname", "Cat" + code, "code", code, "file", "c" + code + ".png").StatusCode);
-            var added = Post("Home/add_product", "pname", "Item" + code, "desc", "fresh", "pcost", 300, "dis", 5, "option", "Cat" + code);
+            var added = Post("Home/add_product", "pname", "Item" + code, "desc", "fresh", "pcost", 300, "dis", 5, "option", "Cat" + code, "file", "p" + code + ".png");
             Assert.Equal("/Home/Product", added.Headers.Location.OriginalString);
             return code;
         }
@@ -104,7 +115,9 @@ namespace Howdy.Tests
         public void AddedCategoriesAndProductsReachTheMenu()
         {
             int code = AddProduct();
-            Assert.Equal("c" + code + ".png", (string)Find("api/Howdy", "Cat_Id", code)["Cat_Image"]);
+            Assert.Equal("\\images\\Categories\\c" + code + ".png", (string)Find("api/Howdy", "Cat_Id", code)["Cat_Image"]);
+            Assert.Equal(HttpStatusCode.InternalServerError, Post("Home/add_cat", "cname", "Bad" + code, "code", -code, "file", "c" + code + ".aspx").StatusCode);
+            Assert.Null(Find("api/Howdy", "Cat_Id", -code));
             Assert.Equal("image", Get("images/Categories/c" + code + ".png"));
             var item = Find("api/ProductOrder", "Name", "Item" + code);
             Assert.Equal(new object[] { 300, 5, code, "Cat" + code }, new object[] { (int)item["Price"], (int)item["Discount"], (int)item["Cat_Id"], (string)item["Cat_Name"] });
@@ -120,10 +133,12 @@ namespace Howdy.Tests
             int id = (int)Find("api/ProductOrder", "Name", "Item" + code)["Product_id"];
             Assert.Contains("value=\"Item" + code + "\"", Get("Home/UpdateProduct/" + id));
             Post("Home/UpdateProduct", "code", id, "pname", "New" + code, "desc", "d", "pcost", 400, "dis", 0, "option", "Cat" + other);
-            Assert.Equal(other, (int)Find("api/ProductOrder", "Product_id", id)["Cat_Id"]);
+            var updated = Find("api/ProductOrder", "Product_id", id);
+            Assert.Equal(other + " \\images\\products\\p" + code + ".png", updated["Cat_Id"] + " " + updated["image"]);
             Assert.Contains("value=\"Cat" + code + "\"", Get("Home/UpdateCategory/" + code));
             Assert.Contains("Renamed" + code, Post("Home/Update_Category", "id", code, "cname", "Renamed" + code).Content.ReadAsStringAsync().Result);
-            Assert.Equal("Renamed" + code, (string)Find("api/Howdy", "Cat_Id", code)["Cat_Name"]);
+            var renamed = Find("api/Howdy", "Cat_Id", code);
+            Assert.Equal("Renamed" + code + " \\images\\Categories\\c" + code + ".png", renamed["Cat_Name"] + " " + renamed["Cat_Image"]);
 
             Assert.Equal(HttpStatusCode.Redirect, client.GetAsync("Home/DeleteProduct/" + id).Result.StatusCode);
             Assert.Null(Find("api/ProductOrder", "Product_id", id));
@@ -138,6 +153,7 @@ namespace Howdy.Tests
             int code = AddProduct();
             Get("api/PlaceOrder?tableNo=" + code + "&total_bil=600");
             Assert.Equal("\"OK\"", Get("api/product?name=Item" + code + "&qty=2&price=600"));
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("api/product?name=None" + code + "&qty=1&price=1").Result.StatusCode);
             var placed = Find("api/getOrder", "Table_no", code);
             Assert.Contains("\"Quantity\": 2", placed["products"].ToString());
 
@@ -171,6 +187,8 @@ namespace Howdy.Tests
             Assert.Equal("/", Post("Home/ApproveLogin", "user", "nobody", "pass", "Admin").Headers.Location.OriginalString);
             Assert.Equal("/", client.GetAsync("Home/Logout").Result.Headers.Location.OriginalString);
             Assert.Contains("name=\"pass\"", Get(""));
+            Assert.Equal("/", client.GetAsync("Home/AllProducts").Result.Headers.Location.OriginalString);
+            site.SignIn();
         }
 
         [Fact]

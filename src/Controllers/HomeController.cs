@@ -11,6 +11,17 @@ namespace Howdy.Controllers
     public class HomeController : Controller
     {
         HowdyEntities db = new HowdyEntities();
+        static readonly string[] imageTypes = { ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".webp" };
+
+        // Every page but signing in and out needs a signed-in user.
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            string action = filterContext.ActionDescriptor.ActionName;
+            if (Session["name"] == null && action != "Login" && action != "ApproveLogin" && action != "Logout")
+            {
+                filterContext.Result = RedirectToAction("Login");
+            }
+        }
 
         // GET: Home
         [HttpGet]
@@ -88,6 +99,7 @@ namespace Howdy.Controllers
         }
         public ActionResult Logout()
         {
+            Session.Clear();
             return RedirectToAction("Login");
         }
         [HttpPost]
@@ -134,12 +146,13 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
+                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/Categories"), pic);
 
                 file.SaveAs(path);
-                c.Cat_Image = pic;
+                c.Cat_Image = "\\images\\Categories\\" + pic;
             }
             
             else
@@ -165,6 +178,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
+                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/products"), pic);
@@ -242,6 +256,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
+                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/products"), pic);
@@ -250,7 +265,7 @@ namespace Howdy.Controllers
                 product.image = "\\images\\products\\"+pic;
             }
  
-            else
+            else if (product.image == null)
             {
                 product.image = "";
             }
@@ -289,6 +304,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
+                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/Categories"), pic);
@@ -297,7 +313,7 @@ namespace Howdy.Controllers
                 c.Cat_Image =  "\\images\\Categories\\" + pic;
             }
             
-            else
+            else if (c.Cat_Image == null)
             {
                 c.Cat_Image = "";
             }

@@ -27,6 +27,7 @@ namespace Howdy.Controllers
             Item k = new Item();
            
             k = db.Items.SingleOrDefault(x => x.Name == name);
+            if (k == null) throw new HttpResponseException(System.Net.HttpStatusCode.NotFound);
             order1.Product_id = k.Product_id;
             db.Ordered_Product.Add(order1);
            
