@@ -32,9 +32,8 @@ namespace Howdy.Controllers
         [HttpGet]
         public ActionResult ManagerOrder()
         {
-            List<Order> products = new List<Order>();
-            products = db.Orders.OrderByDescending(s => s.Date_Time).Take(20).ToList();
-            return View(products);
+            List<Order> orders = db.Orders.OrderByDescending(s => s.Date_Time).Take(20).ToList();
+            return View(orders);
         }
 
         [HttpGet]
@@ -61,10 +60,9 @@ namespace Howdy.Controllers
         [HttpGet]
         public ActionResult Order()
         {
-            List<Order> products = new List<Order>();
-            products = db.Orders.OrderByDescending(s=>s.Date_Time).Take(20).ToList();
+            List<Order> orders = db.Orders.OrderByDescending(s=>s.Date_Time).Take(20).ToList();
            
-            return View(products);
+            return View(orders);
         }
         [HttpGet]
         public ActionResult Reviews()
@@ -84,18 +82,18 @@ namespace Howdy.Controllers
         [HttpGet]
         public ActionResult UpdateProduct(int id)
         {
-            Item i = db.Items.First(it=>it.Product_id==id);
-            ViewBag.id = i.Product_id;
-            return View(i);
+            Item product = db.Items.First(it=>it.Product_id==id);
+            ViewBag.id = product.Product_id;
+            return View(product);
         }
 
         
         [HttpGet]
         public ActionResult UpdateCategory(int id)
         {
-            Category i=db.Categories.First(it=>it.Cat_Id==id);
-            ViewBag.id=i.Cat_Id;
-            return View(i);
+            Category category=db.Categories.First(it=>it.Cat_Id==id);
+            ViewBag.id=category.Cat_Id;
+            return View(category);
         }
         public ActionResult Logout()
         {
@@ -205,10 +203,10 @@ namespace Howdy.Controllers
             
             var option = Request["option"];
 
-            Category item = db.Categories.First(x => x.Cat_Name == option);
-            product.Cat_Id = item.Cat_Id;
+            Category category = db.Categories.First(x => x.Cat_Name == option);
+            product.Cat_Id = category.Cat_Id;
             
-            product.Cat_Name = item.Cat_Name;
+            product.Cat_Name = category.Cat_Name;
             
             product.Name = name;
             product.Description = desc;
@@ -224,24 +222,23 @@ namespace Howdy.Controllers
 
         public ActionResult DeleteProduct(Int32 id)
         {
-            Item p = db.Items.First(it => it.Product_id == id);
-            db.Items.Remove(p);
+            Item product = db.Items.First(it => it.Product_id == id);
+            db.Items.Remove(product);
             db.SaveChanges();
             return RedirectToAction("AllProducts", db.Items.ToList());
         }
 
         public ActionResult DeleteCategory(Int32 id)
         {
-            Category p= db.Categories.First(it => it.Cat_Id == id);
-            List<Item> arr = new List<Item>();
-            arr = db.Items.Where(q => q.Cat_Id == id).ToList();
-            foreach (Item item in arr)
+            Category category= db.Categories.First(it => it.Cat_Id == id);
+            List<Item> items = db.Items.Where(q => q.Cat_Id == id).ToList();
+            foreach (Item item in items)
             {
                 db.Items.Remove(item);
             }
             
            
-           db.Categories.Remove(p);
+           db.Categories.Remove(category);
             
             db.SaveChanges();
             return RedirectToAction("AllCategories",db.Categories.ToList());
@@ -283,9 +280,9 @@ namespace Howdy.Controllers
             
             var option = Request["option"];
 
-            Category item = db.Categories.First(x => x.Cat_Name == option);
-            product.Cat_Name = item.Cat_Name;
-            product.Cat_Id = item.Cat_Id;
+            Category category = db.Categories.First(x => x.Cat_Name == option);
+            product.Cat_Name = category.Cat_Name;
+            product.Cat_Id = category.Cat_Id;
             product.Name = name;
             product.Description = desc;
             product.Price = cost;
@@ -329,10 +326,9 @@ namespace Howdy.Controllers
         public ActionResult CheckProduct(int id)
         {
             
-            List<Ordered_Product> arr = new List<Ordered_Product>();
-            arr = db.Ordered_Product.Where(x => x.Order_id == id).ToList();
+            List<Ordered_Product> lines = db.Ordered_Product.Where(x => x.Order_id == id).ToList();
             
-            return View("OrderItems", arr);
+            return View("OrderItems", lines);
 
         }
     }
