@@ -15,15 +15,14 @@ namespace Howdy.Controllers
         public List<Category> GetCategories()
         {
 
-            List<Category> categories = new List<Category>();
             List<Category> reducedArr = new List<Category>();
 
-            categories = db.Categories.ToList();
+            List<Category> categories = db.Categories.ToList();
             for (int i = 0; i < categories.Count; i++)
             {
                 categories[i].Items = null;
             }
-            Category temp = new Category();
+            Category temp;
             for (int i = 0; i < categories.Count; i++)
             {
                 temp = new Category();

@@ -13,15 +13,14 @@ namespace Howdy.Controllers
 
         public List<Item> Get()
         {
-            List<Item> products = new List<Item>();
             List<Item> reducedArr = new List<Item>();
 
-            products = db.Items.ToList();
+            List<Item> products = db.Items.ToList();
             for (int i = 0; i < products.Count; i++)
             {
                 products[i].Ordered_Product = null;
             }
-            Item temp = new Item();
+            Item temp;
             for (int i = 0; i < products.Count; i++)
             {
                 temp = new Item();

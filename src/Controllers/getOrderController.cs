@@ -15,16 +15,15 @@ namespace Howdy.Controllers
         public List<orderProduct> Get()
         {
 
-            List<Order> orders_arr = new List<Order>();
             List<Order> reduced_ordersArr=new List<Order>();
             
-            orders_arr = db.Orders.OrderByDescending(s => s.Order_id).Take(18).ToList();
+            List<Order> orders_arr = db.Orders.OrderByDescending(s => s.Order_id).Take(18).ToList();
 
             foreach (Order o in orders_arr)
             {
                 o.Ordered_Product = null;
             }
-            Order temp = new Order();
+            Order temp;
             for (int i = 0; i < orders_arr.Count; i++)
             {
                 temp = new Order();
@@ -32,21 +31,21 @@ namespace Howdy.Controllers
                 temp.Table_No = orders_arr[i].Table_No;
                 reduced_ordersArr.Add(temp);
             }
-            List<Ordered_Product> products = new List<Ordered_Product>();
-            List<orderProduct> orderedProuctList = new List<orderProduct>();
+            List<Ordered_Product> products;
+            List<orderProduct> orderedProductList = new List<orderProduct>();
             orderProduct Op;
-            int id=0;
+            int id;
           foreach (Order ord in reduced_ordersArr)
           {
-               id=(int)ord.Order_id;
+               id=ord.Order_id;
                 products = db.Ordered_Product.Where(x => x.Order_id == id).ToList();
                 Op = new orderProduct();
                 Op.order_id = ord.Order_id;
                 Op.Table_no = ord.Table_No;
                 Op.products = products;
-                orderedProuctList.Add(Op);
+                orderedProductList.Add(Op);
             }
-            return orderedProuctList;
+            return orderedProductList;
             
 
         }

@@ -16,20 +16,18 @@ namespace Howdy.Controllers
             int order_Number = db.Orders.Max(x=>x.Order_id);
       
 
-            Ordered_Product order1 = new Ordered_Product();
-            order1.Order_id = order_Number;
-            order1.Product_Name = name;
-            order1.Quantity = qty;
-            order1.Price = (price).ToString();
+            Ordered_Product orderedProduct = new Ordered_Product();
+            orderedProduct.Order_id = order_Number;
+            orderedProduct.Product_Name = name;
+            orderedProduct.Quantity = qty;
+            orderedProduct.Price = price.ToString();
           
            
            
-            Item k = new Item();
-           
-            k = db.Items.SingleOrDefault(x => x.Name == name);
-            if (k == null) throw new HttpResponseException(System.Net.HttpStatusCode.NotFound);
-            order1.Product_id = k.Product_id;
-            db.Ordered_Product.Add(order1);
+            Item item = db.Items.SingleOrDefault(x => x.Name == name);
+            if (item == null) throw new HttpResponseException(System.Net.HttpStatusCode.NotFound);
+            orderedProduct.Product_id = item.Product_id;
+            db.Ordered_Product.Add(orderedProduct);
            
             db.SaveChanges();
             
