@@ -13,6 +13,11 @@ namespace Howdy.Controllers
         HowdyEntities db = new HowdyEntities();
         static readonly string[] imageTypes = { ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".webp" };
 
+        static void CheckImage(string pic)
+        {
+            if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
+        }
+
         // Every page but signing in and out needs a signed-in user.
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
@@ -144,7 +149,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
-                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
+                CheckImage(pic);
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/Categories"), pic);
@@ -176,7 +181,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
-                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
+                CheckImage(pic);
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/products"), pic);
@@ -253,7 +258,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
-                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
+                CheckImage(pic);
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/products"), pic);
@@ -301,7 +306,7 @@ namespace Howdy.Controllers
             if (file != null)
             {
                 string pic = System.IO.Path.GetFileName(file.FileName);
-                if (!imageTypes.Contains(System.IO.Path.GetExtension(pic).ToLowerInvariant())) throw new ArgumentException("Only images can be uploaded.");
+                CheckImage(pic);
 
                 string path = System.IO.Path.Combine(
                                        Server.MapPath("~/images/Categories"), pic);
